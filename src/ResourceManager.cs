@@ -15,7 +15,7 @@ public static class ResourceManager {
 			PlayerPrefs.SetString( "RNWD_LastDatafileUpdate", Config.DATAPACK_VERSION );
 		}
 
-		string url = "http://stats.example/wardogs/prefs.php" + "?session=" + PlayerPrefs.GetString( "RNWD_LastDatafileUpdate", Config.DATAPACK_VERSION ) + "&ts=" + DateTime.UtcNow.ToString( "yyyyMMddHHmmss" );
+		string url = Config.DATAFILES_URL + "?session=" + PlayerPrefs.GetString( "RNWD_LastDatafileUpdate", Config.DATAPACK_VERSION ) + "&ts=" + DateTime.UtcNow.ToString( "yyyyMMddHHmmss" );
 		
 			if( test ) {
 				url += "&test=true";
@@ -39,6 +39,7 @@ public static class ResourceManager {
 						);
 
 						if( files.Length > 0 ) {
+							Directory.CreateDirectory( Config.PATH_DATAFILES );
 							for( int i = 1; i < files.Length;  ) {
 								string fileName = Config.PATH_DATAFILES + Path.GetFileNameWithoutExtension( files[ i ] );
 								File.WriteAllText( fileName, files[ i + 1 ].Trim() );

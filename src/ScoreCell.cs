@@ -43,6 +43,7 @@ public class ScoreCell : MonoBehaviour
         }
         else
         {
+            StartCoroutine(DownloadProfilePic(facebookId));
         }
 
         // Only the local user's row is drawn white; others are grey.
@@ -67,7 +68,9 @@ public class ScoreCell : MonoBehaviour
 
         if (loader.error == null)
         {
-            // Overwrites the cache file, then reloads the picture from disk.
+            // Overwrites the cache file, then reloads the picture from disk. Config.Setup does
+            // not create the pictures folder, so it is created here.
+            Directory.CreateDirectory(Config.PATH_PROFILE_PICS);
             File.WriteAllBytes(picturePath, loader.texture.EncodeToPNG());
             SetPicture();
         }

@@ -2,7 +2,6 @@ using UnityEngine;
 using Actors;
 using Objects;
 using DG.Tweening;
-using UnityEngine.SceneManagement;
 using Interfaces;
 using Helpers;
 using Gui;
@@ -227,6 +226,11 @@ namespace Actors
 		
 		public void Move (Vector3 direction, float multiply, float time, Ease ease = Ease.Linear)
 		{
+			// Direction is in the fighter's own facing; Stop at the end holds it where the push lands
+			// (an idle Mobile is warped back to its last held position).
+			if (m_MoveTweener != null)
+				m_MoveTweener.Kill ();
+			m_MoveTweener = transform.DOMove (transform.position + transform.TransformDirection (direction) * multiply, time).SetEase (ease).OnComplete (Stop);
 		}
 
 		public virtual void PlaySequence (Sequences sequence, bool superHit = false)

@@ -1,8 +1,6 @@
 using System;
 
-using HutongGames.PlayMaker;
 using UnityEngine;
-using Fabric;
 
 namespace Gui
 {

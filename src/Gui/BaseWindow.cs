@@ -1,6 +1,4 @@
 using UnityEngine;
-using HutongGames.PlayMaker;
-using Fabric;
 
 namespace Gui
 {

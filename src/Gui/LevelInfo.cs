@@ -28,7 +28,7 @@ namespace Gui {
             {
                 m_Stars[j].spriteName = DSLevel.Goal(m_LevelIndex, goal) ? "star-active" : "star-inactive";
                 int score = DSLevel.ScoreGoal(m_LevelIndex, goal);
-                if (goal==StatisticItems.time) {
+                if (goal==StatisticItems.minTime) {
                     // Time goals are formatted as "mm:ss" from seconds; other goals show the raw
                     // score.
                     m_Goals[j].text = string.Format(Localization.Get(goal.ToString()), System.TimeSpan.FromSeconds(score).ToString().Substring(3, 5));
@@ -66,7 +66,7 @@ namespace Gui {
                 Pool.DropObject(gameObject);
                 MainMenu.Hide();
                 if (Game.currentLevel == null || m_LevelIndex != Game.currentLevel.LevelIndex) {
-                    LevelManager.ActionManager.SetupLevel(m_LevelIndex).Play();
+                    LevelManager.ActionManager.SetupLevel(m_LevelIndex).Play(false);
                 } else {
                     // Resuming lifts the fade here; a new level is left to lift it itself after
                     // setup.

@@ -1,4 +1,4 @@
-using LevelManager.Objects;
+using Objects;
 using UnityEngine;
 
 namespace LevelManager

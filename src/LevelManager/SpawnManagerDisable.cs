@@ -15,11 +15,11 @@ namespace LevelManager
 		public override void Run()
 		{
 			base.Run();
-			// Disables and drops only the "default" spawn manager.
-			SpawnManager.SetActive("default", false);
+			// Disables and drops only the "spawnManager" instance that SpawnManagerSetup creates.
+			SpawnManager.SetActive("spawnManager", false);
 			if (this.m_DropSpawns)
 			{
-				SpawnManager.DropSpawns("default");
+				SpawnManager.DropSpawns("spawnManager");
 			}
 			this.Next();
 		}

@@ -21,7 +21,7 @@ namespace LevelManager
 				m_ActionManager.SkipEnable = false;
 			}
 			// The state is set before Next so the following action already sees the new state.
-			Interfaces.Game.State = m_State;
+			Game.State = m_State;
 			Next ();
 		}
 	}

@@ -14,7 +14,7 @@ namespace LevelManager
 			base.Run ();
 			// If the state already matches it advances at once; otherwise it polls every half
 			// second.
-			if (Interfaces.Game.State == m_State) {
+			if (Game.State == m_State) {
 				Next ();
 				return;
 			}

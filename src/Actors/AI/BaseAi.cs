@@ -37,7 +37,7 @@ namespace Actors.AI
 				return;
 			if (m_OnSinapse == null)
 				return;
-			if (Interfaces.Game.State != States.playng)
+			if (Game.State != States.playng)
 				return;
 			// AIUpdate runs only once the countdown has gone below zero, so the first tick fires
 			// on the frame after m_Sinapse goes negative.
