@@ -9,7 +9,7 @@ using UnityEngine;
 using DarkTonic.MasterAudio;
 using Facebook.Unity;
 
-static class Program
+public static class Program
 {
 	static readonly string[] MUSIC = { "YourTimeHasCome", "PulseOfTheFuture", "CityDrama", "DownTheTube", "MainMenuMusic", "AmbienceLava", "ExtremeTown", "Gueto01", "Gueto02", "Gueto03" };
 	static bool clear;
@@ -29,25 +29,41 @@ static class Program
 			}
 			i++;
 		}
-		// As the scene's MasterAudio object: every sound group of the game on its bus.
-		foreach (Interfaces.SoundClips clip in Enum.GetValues(typeof(Interfaces.SoundClips))) {
-			if (clip != Interfaces.SoundClips.None) MasterAudio.GroupBus[clip.ToString()] = MUSIC.Contains(clip.ToString()) ? "Music" : "Fx";
-		}
-		Application.SceneBuilder = BuildScene;
-		BuildScene(0);
+		Start(clear);
 
 		string line;
 		while ((line = Console.ReadLine()) != null) {
 			line = line.Trim();
 			if (line == "" || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
-			string[] w = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
-			if (w[0] == "quit") break;
-			try {
-				Run(w);
-			} catch (Exception e) {
-				Console.WriteLine("? " + e.Message);
-			}
+			if (line == "quit") break;
+			Command(line);
+		}
+	}
+
+	/// <summary>
+	/// Unity's part of starting: the scene's MasterAudio groups, the scene builder and scene 0.
+	/// </summary>
+	public static void Start(bool clearPrefs)
+	{
+		clear = clearPrefs;
+		// As the scene's MasterAudio object: every sound group of the game on its bus.
+		foreach (Interfaces.SoundClips clip in Enum.GetValues(typeof(Interfaces.SoundClips))) {
+			if (clip != Interfaces.SoundClips.None) MasterAudio.GroupBus[clip.ToString()] = MUSIC.Contains(clip.ToString()) ? "Music" : "Fx";
+		}
+		Application.SceneBuilder = BuildScene;
+		BuildScene(0);
+	}
+
+	/// <summary>
+	/// Runs one typed command (wait, click, press, drag, release, show).
+	/// </summary>
+	public static void Command(string line)
+	{
+		try {
+			Run(line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries));
+		} catch (Exception e) {
+			Console.WriteLine("? " + e.Message);
 		}
 	}
 

@@ -34,6 +34,7 @@ namespace DG.Tweening
 		}
 
 		internal static Tweener Add(Tweener t) { s_Tweens.Add(t); return t; }
+		internal static void Clear() { s_Tweens.Clear(); }
 
 		internal static int Kill(UnityEngine.Object target, bool complete)
 		{

@@ -33,6 +33,7 @@ namespace DarkTonic.MasterAudio
 		public static void PlaySoundAndForget(string group) { PlaySound(group); }
 		public static void StopAllOfSound(string group) { s_Playing.Remove(group); }
 		public static void StopEverything() { s_Playing.Clear(); }
+		internal static void Clear() { s_GroupVolume.Clear(); s_BusVolume.Clear(); s_Playing.Clear(); s_Fades.Clear(); MasterVolumeLevel = 1f; }
 
 		// A new fade of a group replaces the one running; the callback is called when the volume is reached.
 		public static void FadeSoundGroupToVolume(string group, float volume, float time, Action callback = null)

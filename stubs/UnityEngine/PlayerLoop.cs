@@ -112,6 +112,11 @@ namespace UnityEngine
 			Application.isLoadingLevel = false;
 			Input.SetMouse(Vector3.zero, false);
 			Input.EndFrame();
+			// As a new process: the plug-ins' state and the prefs read again from their file.
+			PlayerPrefs.s_Values = null;
+			DarkTonic.MasterAudio.MasterAudio.Clear();
+			DG.Tweening.DOTween.Clear();
+			Facebook.Unity.AccessToken.CurrentAccessToken = null;
 		}
 
 		internal static void Safe(Action a)

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, string> s_Values;
+		internal static Dictionary<string, string> s_Values;
 		static string s_File;
 		static bool s_Dirty;
 
