@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +11,7 @@ using Xunit;
 
 static class Play
 {
+	static System.Collections.Generic.Dictionary<FieldInfo, object> s_Statics;
 	public static readonly string Data = Path.Combine(Path.GetTempPath(), "game-tests");
 
 	/// <summary>
@@ -18,14 +20,14 @@ static class Play
 	public static void Start(bool clear = true)
 	{
 		PlayerLoop.Reset();
-		foreach (Type type in typeof(Game).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)) {
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			}
-			if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
-		}
-		if (clear && Directory.Exists(Data)) Directory.Delete(Data, true);
 		Application.persistentDataPath = Data;
+		if (s_Statics == null) {
+			s_Statics = typeof(Game).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+				.SelectMany(t => { RuntimeHelpers.RunClassConstructor(t.TypeHandle); return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic); })
+				.Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+		}
+		foreach (var field in s_Statics) field.Key.SetValue(null, field.Value);
+		if (clear && Directory.Exists(Data)) Directory.Delete(Data, true);
 		WWW.Redirect = null;
 		Program.Start(clear);
 		PlayerLoop.Run(0.5f);

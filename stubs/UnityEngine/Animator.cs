@@ -8,7 +8,7 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
-		internal static readonly List<(float time, Animator animator, string method, int arg)> s_Pending = new List<(float, Animator, string, int)>();
+		internal static readonly List<(float time, Animator animator, string method, int arg, int id, string value)> s_Pending = new List<(float, Animator, string, int, int, string)>();
 
 		// Events as "param=value:Method(arg)@delay;..." (set from the prefab).
 		public string events = "";
@@ -34,17 +34,22 @@ namespace UnityEngine
 
 		void Set(int id, object value)
 		{
+			string before = m_Params.TryGetValue(id, out var old) ? Convert.ToString(old, CultureInfo.InvariantCulture) : null;
 			m_Params[id] = value;
 			if (string.IsNullOrEmpty(events) || !s_Names.TryGetValue(id, out var param)) return;
 			string text = Convert.ToString(value, CultureInfo.InvariantCulture);
+			// Leaving a clip cancels its pending events: those of this parameter at another value.
+			s_Pending.RemoveAll(p => p.animator == this && p.id == id && !string.Equals(p.value, text, StringComparison.OrdinalIgnoreCase));
 			foreach (var e in events.Split(';'))
 			{
-				// param=value:Method(arg)@delay
+				// param=value:Method(arg)@delay, or param=from>to:... only when the value changes from one to the other
 				int eq = e.IndexOf('='), colon = e.IndexOf(':'), open = e.IndexOf('('), close = e.IndexOf(')'), at = e.IndexOf('@');
 				if (eq < 0 || colon < eq || open < colon || close < open || e.Substring(0, eq).Trim() != param) continue;
-				if (!string.Equals(e.Substring(eq + 1, colon - eq - 1).Trim(), text, StringComparison.OrdinalIgnoreCase)) continue;
+				string[] when = e.Substring(eq + 1, colon - eq - 1).Trim().Split('>');
+				if (when.Length > 1 && !string.Equals(when[0], before, StringComparison.OrdinalIgnoreCase)) continue;
+				if (!string.Equals(when[when.Length - 1], text, StringComparison.OrdinalIgnoreCase)) continue;
 				float delay = at > close ? float.Parse(e.Substring(at + 1), CultureInfo.InvariantCulture) : 0;
-				s_Pending.Add((Time.time + delay, this, e.Substring(colon + 1, open - colon - 1).Trim(), int.Parse(e.Substring(open + 1, close - open - 1), CultureInfo.InvariantCulture)));
+				s_Pending.Add((Time.time + delay, this, e.Substring(colon + 1, open - colon - 1).Trim(), int.Parse(e.Substring(open + 1, close - open - 1), CultureInfo.InvariantCulture), id, text));
 			}
 		}
 
