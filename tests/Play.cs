@@ -15,9 +15,10 @@ static class Play
 	public static readonly string Data = Path.Combine(Path.GetTempPath(), "game-tests");
 
 	/// <summary>
-	/// As a new process: the stand-ins' world and the game's statics as at load; then the example's start.
+	/// As a new process: the stand-ins' world and the game's statics as at load; then the example's start
+	/// (clear: the Game object's clear-prefs setting; wipe, by default with clear: an empty data folder).
 	/// </summary>
-	public static void Start(bool clear = true)
+	public static void Start(bool clear = true, string server = null, bool? wipe = null)
 	{
 		PlayerLoop.Reset();
 		Application.persistentDataPath = Data;
@@ -27,8 +28,8 @@ static class Play
 				.Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
 		}
 		foreach (var field in s_Statics) field.Key.SetValue(null, field.Value);
-		if (clear && Directory.Exists(Data)) Directory.Delete(Data, true);
-		WWW.Redirect = null;
+		if ((wipe ?? clear) && Directory.Exists(Data)) Directory.Delete(Data, true);
+		WWW.Redirect = server;
 		Program.Start(clear);
 		PlayerLoop.Run(0.5f);
 	}
