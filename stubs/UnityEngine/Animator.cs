@@ -26,9 +26,6 @@ namespace UnityEngine
 		public void SetFloat(int id, float value) => Set(id, value);
 		public void SetBool(int id, bool value) => Set(id, value);
 		public void SetInteger(int id, int value) => Set(id, value);
-		public float GetFloat(int id) => m_Params.TryGetValue(id, out var v) ? (float)v : 0;
-		public bool GetBool(int id) => m_Params.TryGetValue(id, out var v) && (bool)v;
-		public int GetInteger(int id) => m_Params.TryGetValue(id, out var v) ? (int)v : 0;
 		public void Play(int stateNameHash) { playedState = stateNameHash; }
 		public void Play(string stateName) => Play(StringToHash(stateName));
 

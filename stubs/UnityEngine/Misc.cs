@@ -13,8 +13,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Console.Error.WriteLine(message);
-		public static void LogWarning(object message) => Log(message);
-		public static void LogError(object message) => Log(message);
 		public static void LogException(Exception e) => Log(e);
 	}
 

@@ -26,10 +26,7 @@ namespace UnityEngine
 			set { m_SetVelocity = value; m_ByVelocity = true; m_Stopped = false; }
 		}
 
-		public bool hasPath => m_HasPath;
-		public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0;
 		public void Stop() { m_Stopped = true; m_ByVelocity = false; m_Velocity = Vector3.zero; }
-		public void Resume() { m_Stopped = false; }
 		public void ResetPath() { m_HasPath = m_ByVelocity = false; m_Velocity = Vector3.zero; }
 		public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
 

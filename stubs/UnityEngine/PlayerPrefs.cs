@@ -38,10 +38,6 @@ namespace UnityEngine
 		static void Put(string key, string value) { Values[key] = value; s_Dirty = true; }
 		public static void SetString(string key, string value) => Put(key, value ?? "");
 		public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
-		public static void SetInt(string key, int value) => Put(key, value.ToString(CultureInfo.InvariantCulture));
-		public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
-		public static bool HasKey(string key) => Values.ContainsKey(key);
-		public static void DeleteKey(string key) { if (Values.Remove(key)) s_Dirty = true; }
 		public static void DeleteAll() { Values.Clear(); s_Dirty = true; }
 
 		public static void Save()

@@ -47,7 +47,6 @@ namespace UnityEngine
 		internal bool Wait() { m_Task.Wait(); return true; }
 
 		public string url { get; }
-		public bool isDone => m_Task.IsCompleted;
 		public string error { get { Wait(); return m_Error; } }
 		public byte[] bytes { get { Wait(); return m_Bytes; } }
 		public string text => System.Text.Encoding.UTF8.GetString(bytes);
