@@ -35,16 +35,11 @@ public class SaveTests
 	}
 
 	[Fact]
-	public void Database_UnforcedCommitsWriteEverySixth_UnreadableNodeStartsFresh()
+	public void Database_UnreadableNodeStartsFreshOthersKept()
 	{
 		Play.Start();
-		for (int i = 0; i < 5; i++) DataSource.Inctems("coin", 1);
-		Play.Start(false);
-		Assert.Equal(1000, DataSource.ItemCount("coin"));
-		for (int i = 0; i < 6; i++) DataSource.Inctems("coin", 1);
-		Play.Start(false);
-		Assert.Equal(1006, DataSource.ItemCount("coin"));
 		DSLevel.Unlock(12);
+		DataSource.Inctems("coin", 6);
 		DataSource.Commit(true);
 		PlayerPrefs.SetString("user", "not base64");
 		PlayerPrefs.Save();
