@@ -29,7 +29,7 @@ static class Play
 		}
 		foreach (var field in s_Statics) field.Key.SetValue(null, field.Value);
 		if ((wipe ?? clear) && Directory.Exists(Data)) Directory.Delete(Data, true);
-		WWW.Redirect = server;
+		WWW.Redirect = server ?? "http://127.0.0.1:1";
 		Program.Start(clear);
 		PlayerLoop.Run(0.5f);
 	}

@@ -15,7 +15,8 @@ namespace UnityEngine
 
 	public sealed class WWW : IDisposable
 	{
-		public static string Redirect = Environment.GetEnvironmentVariable("GAME_SERVER");
+		// The game's hosts are never asked: requests go to the stand-in server on this machine.
+		public static string Redirect = Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:8411";
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task m_Task;
 		byte[] m_Bytes;
