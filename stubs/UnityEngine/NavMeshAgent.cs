@@ -45,7 +45,8 @@ namespace UnityEngine
 			{
 				Vector3 to = m_Destination - transform.position;
 				to.y = 0;
-				float left = to.magnitude - stoppingDistance;
+				// Ends a little inside the stopping distance, as Unity's agent does, so float error never leaves it outside.
+				float left = to.magnitude - stoppingDistance * 0.99f;
 				if (left > 0) step = to.normalized * Mathf.Min(speed * Time.deltaTime, left);
 			}
 			m_Velocity = Time.deltaTime > 0 ? step / Time.deltaTime : Vector3.zero;
