@@ -131,6 +131,7 @@ public class LevelTests
 			Assert.Equal(new[] { "star-active", "star-active", "star-inactive" }, window.m_Stars.Select(s => s.spriteName));
 			Assert.Equal(run == 1, window.m_RewardSprites[0].gameObject.activeSelf);
 			Assert.Equal(coins + (run == 1 ? 100 : 0), DataSource.ItemCount("coin"));
+			Assert.Equal(DataSource.dbUser.SaveToBase64(), PlayerPrefs.GetString("user"));
 			Assert.Equal(run, Interfaces.Database.GetNode("progress")["levels"][11]["playCount"].AsInt);
 			Assert.Equal(2, DSLevel.Score(11, StatisticItems.maxDefeateds));
 			Play.Do("click LevelComplete OnOkClick", "wait 3", "click SkipWindow OnSkipClick");

@@ -51,6 +51,8 @@ namespace Gui {
                         Game.player.GiveItem(reward.Key, reward.Value);
                     }
                 }
+                // The rewards come after the level's forced save, so they are saved here.
+                DataSource.Commit(true);
             }
 
             m_RewardsTable.Reposition();
