@@ -90,11 +90,12 @@ public class MenuTests
 	public void J10_PauseShowsTheMapWithControlsAndCloseResumes()
 	{
 		ToPlay();
-		Play.Do("click InGame OnPauseClick", "wait 1.5");
+		Play.Do("press 1000 200", "release", "wait 1", "click InGame OnPauseClick", "wait 1.5");
 		Assert.Equal(States.mainMenu, Game.State);
 		Assert.True(Play.Find<MainMenu>().m_Controls.activeSelf);
 		Assert.Null(Play.Find<InGameWindow>());
 		Assert.Contains("CityDrama 0.50", MasterAudio.Describe());
+		Assert.DoesNotContain("Gueto01", MasterAudio.Describe());
 		Play.Do("click MainMenu OnCloseMap", "wait 1.5");
 		Assert.Equal(States.playng, Game.State);
 		Assert.Null(Play.Find<MainMenu>());

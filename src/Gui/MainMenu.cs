@@ -45,6 +45,10 @@ namespace Gui {
             if (m_MainMenu.m_WellcomeWindow.activeSelf) {
                 Sound.Play(SoundClips.DownTheTube, true);
             } else {
+                // With a level loaded, the clip faded out is its music, not the last effect played.
+                if (Game.currentLevel != null) {
+                    Sound.CurrentClip = Game.currentLevel.CurrentMusic;
+                }
                 gameClip = Sound.CurrentClip;
                 Sound.CrossFade(SoundClips.CityDrama, 1f);
             }
