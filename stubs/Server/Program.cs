@@ -13,9 +13,9 @@ using System.Web;
 
 public class Server
 {
-	// The paths of Config.DATAFILES_URL and Config.SCORES_URL.
-	const string DATAFILES_PATH = "/wardogs/prefs.php";
-	const string SCORES_PATH = "/wardogs/scores.php";
+	// The last parts of the paths of Config.DATAFILES_URL and Config.SCORES_URL.
+	const string DATAFILES_FILE = "prefs.php";
+	const string SCORES_FILE = "scores.php";
 	// A 1x1 white PNG.
 	static readonly byte[] PICTURE = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR42mP4DwQACfsD/Wj6HMwAAAAASUVORK5CYII=");
 	static readonly JsonSerializerOptions JSON = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -81,9 +81,9 @@ public class Server
 			string path = c.Request.Url.AbsolutePath;
 			string[] parts = path.Trim('/').Split('/');
 			byte[] body = null;
-			if (path == DATAFILES_PATH) {
+			if (parts[parts.Length - 1] == DATAFILES_FILE) {
 				body = Encoding.UTF8.GetBytes(DataFiles(c.Request.QueryString["session"] ?? ""));
-			} else if (path == SCORES_PATH) {
+			} else if (parts[parts.Length - 1] == SCORES_FILE) {
 				body = Encoding.UTF8.GetBytes(Scores(Form(c.Request)));
 				c.Response.ContentType = "application/json";
 			} else if (parts.Length == 2 && parts[1] == "picture") {
