@@ -25,7 +25,8 @@ public class DataSourceTests
 	public void ExpireSlots_FreesASlotOnlyWhenNoOtherItemHoldsTime()
 	{
 		Play.Start();
-		DataSource.ITEMS["data"]["tonic"] = JSON.Parse("{\"slot\":\"pocket-medicine\",\"timeEffect\":10}");
+		DataSource.ITEMS["data"]["tonic"] = JSON.Parse("{\"slot\":\"pocket-medicine\",\"timeEffect\":9.5}");
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("pt-BR");
 		List<string> freed = new List<string>();
 		DataSource.OnSlotFree += freed.Add;
 		DataSource.Inctems("tonic", 1);
@@ -41,6 +42,7 @@ public class DataSourceTests
 		Assert.Equal(new[] { "pocket-medicine", "consumable-food" }, freed);
 		Assert.True(DataSource.dbUser["inventory"]["protein"] == null);
 		Assert.Equal(5, DataSource.ItemCount("medicine"));
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 	}
 
 	[Fact]

@@ -269,8 +269,8 @@ namespace Helpers
 			if (str == string.Empty) {
 				return 0.0f;
 			}
-			// Parsed with the current culture; the config value is expected to be a plain number.
-			return float.Parse (str);
+			// Config numbers use a decimal point, whatever the device's culture.
+			return float.Parse (str, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public static string ItemSlot(string itemId){
