@@ -633,10 +633,13 @@ namespace Helpers
 			if (FBManager.IsLoggedIn) {
 				TimeArenaRecord userScore = DSLevel.UserScore (levelId, FacebookId);
 				// The ranking is refreshed only after the score send completes; the result
-				// callback is never called.
+				// callback gets whether the send succeeded.
 				FBManager.SendTimeScore (levelId, userScore.Time, (bool sendResult) => {
 					FBManager.GetTimeRanking(levelId);
+					result (sendResult);
 				});
+			} else {
+				result (false);
 			}
 		}
 	}
