@@ -91,7 +91,7 @@ namespace Interfaces {
 
 			DropSpawns( managerId );
 
-			UnityEngine.Object.Destroy( m_Managers[ managerId ] );
+			UnityEngine.Object.Destroy( m_Managers[ managerId ].gameObject );
 			m_Managers.Remove( managerId );
 		}
 
