@@ -62,11 +62,12 @@ namespace LevelManager
 			component.AIEnable = this.m_AIEnable;
 			component.ScreenName = this.m_ScreenName;
 			// A zero look-at means face the player, when one exists.
-			if (this.m_lookAt == Vector3.zero && Game.player != null)
+			Vector3 lookAt = this.m_lookAt;
+			if (lookAt == Vector3.zero && Game.player != null)
 			{
-				this.m_lookAt = Game.player.transform.position;
+				lookAt = Game.player.transform.position;
 			}
-			component.transform.LookAt(this.m_lookAt);
+			component.transform.LookAt(lookAt);
 			this.Next();
 		}
 	}
