@@ -94,7 +94,8 @@ public class ActionTests
 		Assert.InRange(first.Length, 1, 3);
 		Assert.All(first, s => Assert.InRange(s.transform.position.z - Game.player.transform.position.z, 5, 15));
 		System.Func<bool> kept = () => first.Any(s => s.activeInHierarchy && s.transform.parent.name.StartsWith("_spawnManager"));
-		for (int i = 0; i < 20 && kept(); i++) T3.Walk(Vector3.back, 2);
+		// At full stick the player outruns the spawns' chase.
+		for (int i = 0; i < 20 && kept(); i++) Play.Do("press 400 300", "drag 400 150", "wait 2", "release");
 		Assert.False(kept());
 		GameObject guard = guards()[0];
 		guard.GetComponent<Actors.Fighter>().Die(true);

@@ -113,6 +113,19 @@ public class FightTests
 	}
 
 	[Fact]
+	public void Goto_AGoalSetWhenTheLastIsReachedIsWalkedToo()
+	{
+		Fight(stopAi: true);
+		Enemy e = Foe("aluno1");
+		Vector3 second = e.transform.position + new Vector3(4, 0, 6);
+		bool reached = false;
+		e.Goto(e.transform.position + Vector3.right * 4, 5, 10, r => e.Goto(second, 5, 10, r2 => reached = r2));
+		Play.Do("wait 5");
+		Assert.True(reached);
+		Assert.InRange(Vector3.Distance(second, e.transform.position), 1.5f, 2);
+	}
+
+	[Fact]
 	public void Death_FreezesAndFiresTheDieEventAfterTheCorpseTime()
 	{
 		Player p = Fight(stopAi: true);

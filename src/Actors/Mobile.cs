@@ -161,15 +161,16 @@ namespace Actors
 				}
 				// se chegar ao destino ou atingir o timeout
 				m_FollowTimeOut -= UnityEngine.Time.deltaTime;
-				// A timeout also reports true, so callers cannot tell it apart from a real
-				// arrival.
-				if (Vector3.Distance (transform.position, m_NavMeshAgent.destination) <= m_NavMeshAgent.stoppingDistance || m_FollowTimeOut <= 0) {
+				// An arrival reports true, a timeout false.
+				bool reach = Vector3.Distance (transform.position, m_NavMeshAgent.destination) <= m_NavMeshAgent.stoppingDistance;
+				if (reach || m_FollowTimeOut <= 0) {
 					Stop ();
 					m_FollowTarget = null;
-					// The callback may set a new goal, so it is cleared only after it runs.
+					// The callback may set a new goal, so it is cleared before it runs.
 					if (m_PositionReach != null) {
-						m_PositionReach (true);
+						Action<bool> positionReach = m_PositionReach;
 						m_PositionReach = null;
+						positionReach (reach);
 					}
 				}
 			}
