@@ -108,7 +108,9 @@ public class FightTests
 		Game.State = States.playng;
 		for (int i = 0; i < 4; i++) e.OnReceiveHit(p, 1);
 		Assert.True(e.IsKnockedDown && e.IsFrozen);
-		Play.Do("wait 3");
+		Play.Do("wait 1.9");
+		Assert.True(e.IsKnockedDown);
+		Play.Do("wait 2.5");
 		Assert.False(e.IsKnockedDown || e.IsFrozen);
 	}
 

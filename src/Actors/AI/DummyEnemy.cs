@@ -172,7 +172,7 @@ namespace Actors.AI
 		{
 			// It lies down for 2 to 3 seconds, stands up, and follows after 1 more second.
 			if (loop == 0) {
-				m_SinapseTime = UnityEngine.Random.Range (2.0f, 3.0f);
+				m_Sinapse = UnityEngine.Random.Range (2.0f, 3.0f);
 			}
 			if (loop == 1) {
 				m_Sinapse = 1.0f;
