@@ -43,10 +43,9 @@ namespace Actors.AI
 			// on the frame after m_Sinapse goes negative.
 			if (m_Sinapse < 0) {
 				m_Sinapse = m_SinapseTime;
+				// m_Loop counts ticks since the last SetSinapse and advances as the state is called,
+				// so a state set during a tick also sees loop 0 on its first tick.
 				AIUpdate ();
-				// m_Loop counts ticks since the last SetSinapse, so a state can act on its first
-				// tick, loop 0.
-				m_Loop++;
 			}
 			m_Sinapse -= Time.deltaTime;
 		}
@@ -69,7 +68,7 @@ namespace Actors.AI
 
 		protected virtual void AIUpdate ()
 		{
-			m_OnSinapse (m_Loop);
+			m_OnSinapse (m_Loop++);
 		}
 	}
 }

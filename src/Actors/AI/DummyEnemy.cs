@@ -91,9 +91,9 @@ namespace Actors.AI
 
 		private void Attack (int loop)
 		{
-			// The sequence is chosen on the second tick, since loop 0 is the first; the chances
-			// are cumulative thresholds, for example 40, 70, 100.
-			if (loop == 1) {
+			// The sequence is chosen on the first tick, loop 0; the chances are cumulative
+			// thresholds, for example 40, 70, 100.
+			if (loop == 0) {
 				int p = UnityEngine.Random.Range (0, 100);
 				if (p < m_SequenceChances [0]) {
 					sequence = Sequences.sequence_01;
