@@ -29,7 +29,7 @@ public class DataSourceTests
 		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("pt-BR");
 		List<string> freed = new List<string>();
 		DataSource.OnSlotFree += freed.Add;
-		DataSource.Inctems("tonic", 1);
+		DataSource.IncItems("tonic", 1);
 		foreach (string id in new[] { "medicine", "tonic", "protein" }) DataSource.EquipItem(id);
 
 		Assert.Equal(2, DataSource.ExpireSlots(10));

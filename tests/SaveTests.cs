@@ -39,7 +39,7 @@ public class SaveTests
 	{
 		Play.Start();
 		DSLevel.Unlock(12);
-		DataSource.Inctems("coin", 6);
+		DataSource.IncItems("coin", 6);
 		DataSource.Commit(true);
 		PlayerPrefs.SetString("user", "not base64");
 		PlayerPrefs.Save();

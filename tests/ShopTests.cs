@@ -54,7 +54,7 @@ public class ShopTests
 		Buy(1);
 		Assert.False(DataSource.IsEquipped("black-glove"));
 		Assert.Equal(700, DataSource.ItemCount("coin"));
-		DataSource.Inctems("coin", 2000);
+		DataSource.IncItems("coin", 2000);
 		Buy(1);
 		Buy(2);
 		Assert.True(DataSource.IsEquipped("glove-xtreme-fight"));

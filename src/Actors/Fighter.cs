@@ -10,7 +10,7 @@ namespace Actors
 {
 	public class Fighter : Mobile
 	{
-		public delegate void OmFighterDieDelegate (Fighter fighter);
+		public delegate void OnFighterDieDelegate (Fighter fighter);
 
 		[Header ("Fighter settings")]
 		public float m_CorpseTime = 0;
@@ -43,7 +43,7 @@ namespace Actors
 		private Tweener m_MoveTweener;
 		private Vector3 m_LastValidPosition;
 
-		public static OmFighterDieDelegate OnFighterDie;
+		public static OnFighterDieDelegate OnFighterDie;
 		public bool IsSuperHit;
 
 		protected override void Update ()

@@ -242,7 +242,7 @@ namespace Actors
         /// <param name="count">Count.</param>
 		public void GiveItem(string itemId, int count)
 		{
-			Helpers.DataSource.Inctems(itemId, count);
+			Helpers.DataSource.IncItems(itemId, count);
 
 			if (itemId == "xp")
 			{

@@ -246,7 +246,7 @@ namespace Helpers
 			return true;
 		}
 
-		public static bool Inctems(string itemId, int count){
+		public static bool IncItems(string itemId, int count){
 			dbUser["inventory"][itemId]["id"] = itemId;
 			dbUser["inventory"][itemId]["count"].AsInt = dbUser["inventory"][itemId]["count"].AsInt  + count;
 			

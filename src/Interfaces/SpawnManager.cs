@@ -49,7 +49,7 @@ namespace Interfaces {
 			m_Managers[ managerId ].SetupManager( maxEnemies, spawnRadius, checkInterval, distanceToDrop, enemies );
 		}
 
-		// Workmade: Recurcive
+		// Workmode: Recursive
 		public static void Setup( string managerId, Vector3 source, int amount, string[] enemies, float interval ) {
 			Setup( managerId );
 
@@ -112,7 +112,7 @@ namespace Interfaces {
 					SpawnOnFront();
 					break;
 				case 1: // Recursive
-					SpawnRecurcive();
+					SpawnRecursive();
 					break;
 				}
 
@@ -169,7 +169,7 @@ namespace Interfaces {
 						float randomCircle = 360 + UnityEngine.Random.Range( -45f, 45f );
 
 						for( int i = 0; i < amount; i++ ) {
-							Vector3 pointFront = CirclePont( circlePoint, UnityEngine.Random.Range( 2.5f, 3.5f ), randomCircle / amount * i );
+							Vector3 pointFront = CirclePoint( circlePoint, UnityEngine.Random.Range( 2.5f, 3.5f ), randomCircle / amount * i );
 
 							if( Game.player.HasPath( pointFront ) ) {
 								Spawn( pointFront, circlePoint );
@@ -207,7 +207,7 @@ namespace Interfaces {
 		}
 
 		// Returns a 2D point on the circle center.
-		private Vector3 CirclePont( Vector3 center, float radius, float ang ) {
+		private Vector3 CirclePoint( Vector3 center, float radius, float ang ) {
 			return new Vector3( center.x + (radius * Mathf.Sin( ang * Mathf.Deg2Rad )), // X
 								center.y,											  	// Y
 								center.z + (radius * Mathf.Cos( ang * Mathf.Deg2Rad )) 	// Z
@@ -215,9 +215,9 @@ namespace Interfaces {
 		}
 
 		// Spawn minions from a source.
-		private void SpawnRecurcive() {
+		private void SpawnRecursive() {
 			if( m_Total < m_Amount ) {
-				Spawn( CirclePont( m_Source, UnityEngine.Random.Range( 2.5f, 3.5f ), m_RandomCircle / m_Amount * m_Total ), m_Source );
+				Spawn( CirclePoint( m_Source, UnityEngine.Random.Range( 2.5f, 3.5f ), m_RandomCircle / m_Amount * m_Total ), m_Source );
 				m_Total++;
 			}
 		}

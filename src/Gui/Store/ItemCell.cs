@@ -129,7 +129,7 @@ namespace Gui.Store {
                 // A buy succeeds only if DecItems can take the cost; a new unique item is equipped
                 // at once.
                 if (DataSource.DecItems(m_Coin, m_Cost)) {
-                    DataSource.Inctems(m_Item, m_Amount);
+                    DataSource.IncItems(m_Item, m_Amount);
                     if (m_Unique) {
                         DataSource.FreeSlot(m_Slot);
                         DataSource.EquipItem(m_Item, true);
