@@ -22,15 +22,15 @@ namespace Gui {
             GuiManager.playerStats = this;        
         }
 
-        public void SetPowerups(bool supplementEnable, bool energeticEnable) {
+        public void SetPowerups(bool medicineEnable, bool energeticEnable) {
             m_EnergeticCount.text = DataSource.ItemCount(GameItems.energetic.ToString()).ToString();
             m_MedicineCount.text = DataSource.ItemCount(GameItems.medicine.ToString()).ToString();
 
             // Available item buttons pulse; unavailable ones stop and stay fully opaque.
-            m_BtMedicine.enabled = supplementEnable;
+            m_BtMedicine.enabled = medicineEnable;
             m_BtEnergetic.enabled = energeticEnable;
 
-            if (!supplementEnable) {
+            if (!medicineEnable) {
                 m_BtMedicine.value = 1f;
             }
             if (!energeticEnable) {

@@ -419,8 +419,8 @@ namespace Helpers
 		public static void CommitStatistics(int levelIdx){
 			// Time is floored to whole seconds before goals are compared, e.g. 42.9 s counts as
 			// 42.
-			int floatTime = Mathf.FloorToInt(LevelTime);
-			Goal (levelIdx, StatisticItems.minTime, floatTime);
+			int seconds = Mathf.FloorToInt(LevelTime);
+			Goal (levelIdx, StatisticItems.minTime, seconds);
 			Goal (levelIdx, StatisticItems.maxDefeatedMastiffs, DefeatedMastiffs);
 			Goal (levelIdx, StatisticItems.maxDefeatedHoundwars, DefeatedHoundwars);
 			Goal (levelIdx, StatisticItems.maxDefeateds, DefeatedMastiffs + DefeatedHoundwars);

@@ -11,7 +11,7 @@ namespace LevelManager
 		
 		private Vector3 m_Position;
 		
-		private Vector3 m_lookAt;
+		private Vector3 m_LookAt;
 		
 		private bool m_AIEnable;
 		
@@ -25,7 +25,7 @@ namespace LevelManager
 		{
 			this.m_ObjectName = objectName;
 			this.m_Position = position;
-			this.m_lookAt = lookAt;
+			this.m_LookAt = lookAt;
 			this.m_AIEnable = aiEnable;
 			this.m_InstanceName = instanceName;
 			// Screen name stored upper-cased; null stays null.
@@ -36,38 +36,38 @@ namespace LevelManager
 		public override void Run()
 		{
 			base.Run();
-			GameObject gameObject = Pool.PickObject(this.m_ObjectName, this.m_ActionManager.gameObject);
+			GameObject go = Pool.PickObject(this.m_ObjectName, this.m_ActionManager.gameObject);
 			// Registered before renaming, so the instance name is set on the already registered
 			// object.
-			this.m_ActionManager.AddObject(gameObject);
+			this.m_ActionManager.AddObject(go);
 			if (this.m_InstanceName != null)
 			{
-				gameObject.name = this.m_InstanceName;
+				go.name = this.m_InstanceName;
 			}
-			BaseAI component = gameObject.GetComponent<BaseAI>();
+			BaseAI ai = go.GetComponent<BaseAI>();
 			// Level is user level plus extra, clamped to 1..40; user level 38 with extra 5 gives
 			// 40.
-			int num = Helpers.DataSource.UserLevel() + this.m_ExtraLevels;
-			if (num < 1)
+			int level = Helpers.DataSource.UserLevel() + this.m_ExtraLevels;
+			if (level < 1)
 			{
-				num = 1;
+				level = 1;
 			}
-			else if (num > 40)
+			else if (level > 40)
 			{
-				num = 40;
+				level = 40;
 			}
-			component.Setup(Helpers.DataSource.NPC_STATS, num, Config.PLAYER_LAYER);
-			component.Reset();
-			component.Warp(this.m_Position);
-			component.AIEnable = this.m_AIEnable;
-			component.ScreenName = this.m_ScreenName;
+			ai.Setup(Helpers.DataSource.NPC_STATS, level, Config.PLAYER_LAYER);
+			ai.Reset();
+			ai.Warp(this.m_Position);
+			ai.AIEnable = this.m_AIEnable;
+			ai.ScreenName = this.m_ScreenName;
 			// A zero look-at means face the player, when one exists.
-			Vector3 lookAt = this.m_lookAt;
+			Vector3 lookAt = this.m_LookAt;
 			if (lookAt == Vector3.zero && Game.player != null)
 			{
 				lookAt = Game.player.transform.position;
 			}
-			component.transform.LookAt(lookAt);
+			ai.transform.LookAt(lookAt);
 			this.Next();
 		}
 	}

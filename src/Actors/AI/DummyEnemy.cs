@@ -12,7 +12,7 @@ namespace Actors.AI
 		[Header ("[IA] DummyEnemy Settings")]
 		public float m_SeeRange = 14.0f;
 		public float m_AttackRange = 13.0f;
-		private float waitSeconds = 2;
+		private float waitTicks = 2;
 		public float[] m_SequenceChances;
 		private float m_PlayerDistance;
 		private bool isFollow;
@@ -127,9 +127,9 @@ namespace Actors.AI
 			m_SinapseTime = 0.2f;
 			// Wait lasts about 3 ticks of 0.2s before it decides.
 			if (loop < 1)
-				waitSeconds = 3;
-			if (waitSeconds <= 0) {
-				waitSeconds = UnityEngine.Random.Range (1f, 2f);
+				waitTicks = 3;
+			if (waitTicks <= 0) {
+				waitTicks = UnityEngine.Random.Range (1f, 2f);
 
 				if (Vector3.Distance (Game.player.transform.position, transform.position) < 3) {
 					float p = UnityEngine.Random.Range (0, 100);
@@ -142,7 +142,7 @@ namespace Actors.AI
 				} else
 					SetSinapse (FollowPlayer);
 			}
-			waitSeconds--;
+			waitTicks--;
 		}
 
 		private void BlockAttack (int loop)

@@ -119,11 +119,11 @@ namespace Gui.Store {
             } else if (m_Unique && DataSource.ItemCount(m_Item) > 0) {        
                 // An owned unique item toggles: when it isn't equipped, the slot is freed and the
                 // item is equipped; when it is, it's unequipped.
-                bool tag = !DataSource.IsEquipped(m_Item);
-                if (tag) {
+                bool equip = !DataSource.IsEquipped(m_Item);
+                if (equip) {
                    DataSource.FreeSlot(m_Slot); 
                 }
-				DataSource.EquipItem(m_Item, tag);
+				DataSource.EquipItem(m_Item, equip);
                 save = true;
             } else {
                 // A buy succeeds only if DecItems can take the cost; a new unique item is equipped
