@@ -445,10 +445,10 @@ namespace LevelManager {
 				case "waitForTrigger":
 					actionManager.Add (new WaitForTrigger (
 	                    new Vector3 (
-		                    node [("x")].AsFloat,
-		                    node [("y")].AsFloat,
-		                    node [("z")].AsFloat),
-	                    node [("radius")].AsFloat));
+		                    node ["x"].AsFloat,
+		                    node ["y"].AsFloat,
+		                    node ["z"].AsFloat),
+	                    node ["radius"].AsFloat));
 					break;
 				case "waitForState":
 					actionManager.Add (

@@ -25,7 +25,7 @@ namespace LevelManager
 		public override void Run()
 		{
 			base.Run();
-			Game.cameraMan.SetFocus((!(this.m_Target == "red")) ? this.m_ActionManager.GetObject(this.m_Target) : Game.player.gameObject, this.m_Smoth, this.m_Instant, new Action(this.OnEnd));
+			Game.cameraMan.SetFocus((this.m_Target != "red") ? this.m_ActionManager.GetObject(this.m_Target) : Game.player.gameObject, this.m_Smoth, this.m_Instant, this.OnEnd);
 		}
 		
 		/// <summary>
@@ -34,7 +34,7 @@ namespace LevelManager
 		/// </summary>
 		public override void Skip()
 		{
-			Game.cameraMan.SetFocus((!(this.m_Target == "red")) ? this.m_ActionManager.GetObject(this.m_Target) : Game.player.gameObject, this.m_Smoth, true, new Action(this.OnEnd));
+			Game.cameraMan.SetFocus((this.m_Target != "red") ? this.m_ActionManager.GetObject(this.m_Target) : Game.player.gameObject, this.m_Smoth, true, this.OnEnd);
 		}
 		
 		private void OnEnd()

@@ -27,7 +27,7 @@ namespace LevelManager
 		public override void Run()
 		{
 			base.Run();
-			Game.gui.ShowWindow("DialogWindow").GetComponent<Gui.DialogWindow>().Show(this.m_Avatar, this.m_Message, this.m_ShowContinueButton, new Action(this.OnContinueClick));
+			Game.gui.ShowWindow("DialogWindow").GetComponent<Gui.DialogWindow>().Show(this.m_Avatar, this.m_Message, this.m_ShowContinueButton, this.OnContinueClick);
 		}
 		
 		/// <summary>

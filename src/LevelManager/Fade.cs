@@ -20,11 +20,11 @@ namespace LevelManager
 			base.Run();
 			if (this.m_On)
 			{
-				Game.gui.FadeOn(this.m_Time, new Action(this.Next), false);
+				Game.gui.FadeOn(this.m_Time, this.Next, false);
 			}
 			else
 			{
-				Game.gui.FadeOff(this.m_Time, new Action(this.Next), false);
+				Game.gui.FadeOff(this.m_Time, this.Next, false);
 			}
 		}
 		

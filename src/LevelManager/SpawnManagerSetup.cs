@@ -23,10 +23,7 @@ namespace LevelManager
 			this.m_CheckInterval = checkInterval;
 			this.m_DistanceToDrop = distanceToDrop;
 			// Enemy names are split on commas without trimming.
-			this.m_Enemies = enemies.Split(new char[]
-			{
-				','
-			});
+			this.m_Enemies = enemies.Split(',');
 		}
 		
 		public override void Run()

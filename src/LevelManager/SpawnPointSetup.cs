@@ -20,10 +20,7 @@ namespace LevelManager
 		{
 			this.m_Position = position;
 			this.m_Amount = amount;
-			this.m_Enemies = enemies.Split(new char[]
-			{
-				','
-			});
+			this.m_Enemies = enemies.Split(',');
 			this.m_Interval = interval;
 			this.m_InstanceName = instanceName;
 		}

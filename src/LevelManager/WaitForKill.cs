@@ -34,13 +34,13 @@ namespace LevelManager
 			} else {
 				m_Amount = m_OriginalAmount;
 			}
-			Fighter.OnFighterDie += new Fighter.OnFighterDieDelegate (OnMobileDie);
+			Fighter.OnFighterDie += OnMobileDie;
 		}
 
 		public override void Clear ()
 		{
 			base.Clear ();
-			Fighter.OnFighterDie -= new Fighter.OnFighterDieDelegate (OnMobileDie);
+			Fighter.OnFighterDie -= OnMobileDie;
 		}
 
 		public void OnMobileDie (Fighter mobile)

@@ -7,7 +7,7 @@ namespace Objects {
 		private int m_Amount;
 
 		public static void SpawnDrop( Vector3 position, string drop, int amount ) {
-			EnemyItemDrop dropper = (EnemyItemDrop)Interfaces.Pool.PickObject( drop, Game.currentLevel.gameObject ).GetComponent< EnemyItemDrop >();
+			EnemyItemDrop dropper = Interfaces.Pool.PickObject( drop, Game.currentLevel.gameObject ).GetComponent< EnemyItemDrop >();
 			Game.currentLevel.AddObject( dropper.gameObject );
 			dropper.transform.position = position;
 			dropper.Setup( amount );

@@ -22,7 +22,7 @@ namespace Objects {
 		private GateRequiredItem[] m_RequiredItems;
 
 		public static GameObject Setup( string title, string description, GameObject owner, string instanceName, Vector3 position, Vector3 destination, GateRequiredItem[] requiredItems ) {
-			Gate gate = (Gate)Interfaces.Pool.PickObject( "Gate", owner ).GetComponent< Gate >();
+			Gate gate = Interfaces.Pool.PickObject( "Gate", owner ).GetComponent< Gate >();
 			gate.name = instanceName;
 			gate.transform.position = position;
 

@@ -8,7 +8,7 @@ namespace Objects {
 		private System.Action m_OnEnter;
 
 		public static GameObject Setup( string instanceName, Vector3 position, float radius, System.Action onEnter ) {
-			Trigger trigger = (Trigger)Interfaces.Pool.PickObject( "Trigger", Game.currentLevel.gameObject ).GetComponent< Trigger >();
+			Trigger trigger = Interfaces.Pool.PickObject( "Trigger", Game.currentLevel.gameObject ).GetComponent< Trigger >();
 			Game.currentLevel.AddObject( trigger.gameObject );
 
 			trigger.name = instanceName;
