@@ -68,7 +68,7 @@ public static class Config
 		MIN_SWAP_DISTANCE = ((Screen.width + Screen.height) / 2f) /100f*MIN_SWAP_PERCENT;
 		
 		BUILDING_ALPHA_ON = new Color(1, 1, 1, 0.2f);
-		BUILDING_ALPHA_OFF = new Color(0.6f, 0.6f, 0.6f, MIN_SHOP_INTERVAL);
+		BUILDING_ALPHA_OFF = new Color(0.6f, 0.6f, 0.6f, 0.3f);
 
         // Creates the parent before the datafiles folder beneath it; the profile pictures folder
         // is not created here.

@@ -11,11 +11,11 @@ public static class ResourceManager {
 
 	public static IEnumerator DownloadDataFiles( bool test = false, Action< bool > callback = null ) {
 
-		if( PlayerPrefs.GetString( "RNWD_LastDatafileUpdate", Config.DATAPACK_VERSION ).CompareTo( Config.DATAPACK_VERSION ) < 0 ) {
-			PlayerPrefs.SetString( "RNWD_LastDatafileUpdate", Config.DATAPACK_VERSION );
+		if( PlayerPrefs.GetString( Config.KEY_LAST_DATAFILE_UPDATE, Config.DATAPACK_VERSION ).CompareTo( Config.DATAPACK_VERSION ) < 0 ) {
+			PlayerPrefs.SetString( Config.KEY_LAST_DATAFILE_UPDATE, Config.DATAPACK_VERSION );
 		}
 
-		string url = Config.DATAFILES_URL + "?session=" + PlayerPrefs.GetString( "RNWD_LastDatafileUpdate", Config.DATAPACK_VERSION ) + "&ts=" + DateTime.UtcNow.ToString( "yyyyMMddHHmmss" );
+		string url = Config.DATAFILES_URL + "?session=" + PlayerPrefs.GetString( Config.KEY_LAST_DATAFILE_UPDATE, Config.DATAPACK_VERSION ) + "&ts=" + DateTime.UtcNow.ToString( "yyyyMMddHHmmss" );
 		
 			if( test ) {
 				url += "&test=true";
@@ -46,7 +46,7 @@ public static class ResourceManager {
 								i += 2;
 							}
 
-							PlayerPrefs.SetString( "RNWD_LastDatafileUpdate", files[ 0 ] );
+							PlayerPrefs.SetString( Config.KEY_LAST_DATAFILE_UPDATE, files[ 0 ] );
 							PlayerPrefs.Save();
 						}
 					}

@@ -260,7 +260,7 @@ namespace Actors
 			if (IsFrozen) {
 				return null;
 			}
-			Collider[] c = Physics.OverlapSphere (transform.position, 2.5f, m_TargetHitLayer);
+			Collider[] c = Physics.OverlapSphere (transform.position, Config.HIT_AREA, m_TargetHitLayer);
 			Fighter f;
 			Fighter hit = null;
 			for (int i = 0; i < c.Length; i++) {

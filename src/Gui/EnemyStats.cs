@@ -36,9 +36,9 @@ namespace Gui {
             // Width grows with enemy level: 190 up to level 10, 205 up to 20, 250 up to 30; above
             // 30 the width set here is kept.
             if (enemy.GetLevel() <= 10) {
-                GetComponent<UIWidget>().width = 160 + Mathf.RoundToInt(30);
+                GetComponent<UIWidget>().width = 190;
             } else if (enemy.GetLevel() <= 20) {
-                GetComponent<UIWidget>().width = 160 + Mathf.RoundToInt(45);
+                GetComponent<UIWidget>().width = 205;
             } else if (enemy.GetLevel() <= 30) {
                 GetComponent<UIWidget>().width = 250;
             }

@@ -52,9 +52,9 @@ namespace LevelManager
 			{
 				level = 1;
 			}
-			else if (level > 40)
+			else if (level > Config.ENEMY_MAX_LEVEL)
 			{
-				level = 40;
+				level = Config.ENEMY_MAX_LEVEL;
 			}
 			ai.Setup(Helpers.DataSource.NPC_STATS, level, Config.PLAYER_LAYER);
 			ai.Reset();

@@ -99,7 +99,7 @@ namespace Gui.Store {
         }
 
         public void OnBuyClick() {
-            if (Time.time - LastBuy < 0.3f) {
+            if (Time.time - LastBuy < Config.MIN_SHOP_INTERVAL) {
                 return;
             }
 
