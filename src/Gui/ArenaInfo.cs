@@ -118,13 +118,11 @@ namespace Gui
         /// </summary>
         void FillFriends()
         {
-            int c = 0;
             m_ScoreCell.gameObject.SetActive(true);
 
             // Clean table
-            c = m_ScoreTable.transform.childCount - 1;
             // Walks backwards so destroying children does not shift unvisited indices.
-            for (; c >= 0; c--)
+            for (int c = m_ScoreTable.transform.childCount - 1; c >= 0; c--)
             {
                 if (m_ScoreTable.transform.GetChild(c).gameObject.name.Contains("(Clone)"))
                 {
